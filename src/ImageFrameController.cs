@@ -45,6 +45,15 @@ namespace Syretra.Tools.ImageTrimmer
 			get { return(this.view); }
 		}
 
+		/// <summary>
+		/// Initialize with the manager class and create the image frame.
+		/// </summary>
+		public ImageFrameController(ControlManager controlManager)
+		{
+			this.controlManager = controlManager;
+			this.mousePoint     = Point.Empty;
+			this.view           = new ImageFrame(this);
+		}
 
 
 
@@ -76,6 +85,21 @@ namespace Syretra.Tools.ImageTrimmer
 			{
 				// Return to main form.
 				controlManager.MainController.MainView.BringToFront();
+			}
+		}
+
+		/// <summary>
+		/// MouseDown event handler of image-frame.
+		/// </summary>
+		/// <param name="sender">Event sender.</param>
+		/// <param name="e">Event information.</param>
+		public void FormMouseDownEventHandler(object sender, MouseEventArgs e)
+		{
+			// Store the start point negated, so the move handler's addition gives the distance
+			// the pointer has moved since the button went down.
+			if(e.Button == MouseButtons.Left)
+			{
+				this.mousePoint = new Point(-e.X, -e.Y);
 			}
 		}
 

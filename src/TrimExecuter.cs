@@ -63,6 +63,16 @@ namespace Syretra.Tools.ImageTrimmer
 			get { return(this.trimSize); }
 		}
 
+		/// <summary>
+		/// Initialize with the manager class.
+		/// </summary>
+		public TrimExecuter(ControlManager controlManager)
+		{
+			this.controlManager = controlManager;
+			this.image          = null;
+			this.trimPosition   = Point.Empty;
+			this.trimSize       = Size.Empty;
+		}
 
 
 

@@ -342,13 +342,13 @@ namespace Syretra.Tools.ImageTrimmer.Design {
 
 			items[0] = new VerboseMenuItem(ResourcesManager.GetResourceMessage("MMN104"));
 			items[0].Description = ResourcesManager.GetResourceMessage("MMT104");
-			items[0].Shortcut = Shortcut.ShiftCtrlV;
+			items[0].Shortcut = Shortcut.CtrlShiftV;
 			items[0].Click += new EventHandler(controller.MenuCCreateEventHandler);
 			items[0].Select += new EventHandler(controller.MenuSelectEventHandler);
 
 			items[1] = new VerboseMenuItem(ResourcesManager.GetResourceMessage("MMN105"));
 			items[1].Description = ResourcesManager.GetResourceMessage("MMT105");
-			items[1].Shortcut = Shortcut.ShiftCtrlC;
+			items[1].Shortcut = Shortcut.CtrlShiftC;
 			items[1].Click += new EventHandler(controller.MenuCCopyEventHandler);
 			items[1].Select += new EventHandler(controller.MenuSelectEventHandler);
 
