@@ -194,17 +194,17 @@ namespace Syretra.Tools.ImageTrimmer
 		private Point SearchBlankTopLeft()
 		{
 			// Scans rows from the top. xblankLeft narrows to the leftmost differing column seen so
-			// far. While it stays at the last column, the row counts as border and the top moves
-			// below it.
+			// far. While it stays one past the last column, the row counts as border and the top
+			// moves below it.
 			Point topLeft    = new Point(0, 0);
 			int   xlimitLeft = topLeft.X;
 			int   yblankTop  = topLeft.Y;
 
-			int xblankLeft  = image.Size.Width - 1;
+			int xblankLeft  = image.Size.Width;
 			int yTopLimit   = yblankTop;
 			for(int y = yTopLimit; y < image.Size.Height; y++)
 			{
-				for(int x = xlimitLeft; x <= xblankLeft; x++)
+				for(int x = xlimitLeft; x < xblankLeft; x++)
 				{
 					// Change left-range if no blank space.
 					if(! this.JudgeSameColor(new Point(x, y)))
@@ -213,7 +213,7 @@ namespace Syretra.Tools.ImageTrimmer
 						break;
 					}
 				}
-				if(xblankLeft == image.Size.Width - 1)
+				if(xblankLeft == image.Size.Width)
 				{
 					topLeft.Y = y + 1;		// Increment adjustment.
 				}
@@ -236,15 +236,16 @@ namespace Syretra.Tools.ImageTrimmer
 		/// <returns>Searched Coordinates.</returns>
 		private Point SearchBlankBottomRight(Point blankTopLeft)
 		{
-			// Mirror of the top-left search: scans rows upward from the bottom, stopping above the
-			// found top. xblankRight widens to the rightmost differing column.
+			// Mirror of the top-left search: scans rows upward from the bottom, down to and
+			// including the found top. xblankRight widens to the rightmost differing column; it
+			// starts one left of the found left edge, so a difference in that column counts too.
 			Point bottomRight  = new Point(image.Size.Width - 1, image.Size.Height - 1);
 			int   xlimitRight  = bottomRight.X;
 			int   yblankBottom = bottomRight.Y;
 
-			int xblankRight  = blankTopLeft.X;
+			int xblankRight  = blankTopLeft.X - 1;
 			int yTopLimit    = yblankBottom;
-			for(int y = yTopLimit; y > blankTopLeft.Y; y--)
+			for(int y = yTopLimit; y >= blankTopLeft.Y; y--)
 			{
 				for(int x = xlimitRight; x > xblankRight; x--)
 				{
@@ -255,9 +256,9 @@ namespace Syretra.Tools.ImageTrimmer
 						break;
 					}
 				}
-				if(xblankRight == blankTopLeft.X)
+				if(xblankRight == blankTopLeft.X - 1)
 				{
-					// A row with no difference right of the found left edge counts as border, so
+					// A row with no difference from the found left edge on counts as border, so
 					// the bottom moves above it.
 					bottomRight.Y = y - 1;		// Decrement adjustment.
 				}

@@ -147,8 +147,9 @@ namespace Syretra.Tools.ImageTrimmer.Design
 				this.image = (Bitmap)bitmap.Clone(new Rectangle(new Point(0, 0), bitmap.Size), bitmap.PixelFormat);
 			}
 			// The picture box gets the image first, so its auto size is current when the client
-			// size is taken from it.
+			// size is taken from it. Mono sizes an auto-size box only in its parent's layout.
 			pictureBox.Image = image;
+			pictureBox.Parent.PerformLayout();
 			this.ClientSize = pictureBox.Size;
 		}
 	}
