@@ -399,7 +399,7 @@ namespace Syretra.Tools.ImageTrimmer
                     if( dialogRet == DialogResult.Yes )
                     {
                         // 上書き実行
-                        succCount += InternalSaveMethod( trimImage, outputFilename );
+                        if( InternalSaveMethod( trimImage, outputFilename ) == 1 )  succCount ++;  else  failCount ++;
                     }
                     else if( dialogRet == DialogResult.No )
                     {
@@ -421,7 +421,7 @@ namespace Syretra.Tools.ImageTrimmer
                 else
                 {
                     // 保存処理
-                    succCount += InternalSaveMethod( trimImage, outputFilename );
+                    if( InternalSaveMethod( trimImage, outputFilename ) == 1 )  succCount ++;  else  failCount ++;
                 }
 				this.mainFrameController.MainView.AppendMessage( "\"" + outputFilename + "\"", 16 );
 				trimImage.Dispose();
@@ -442,12 +442,11 @@ namespace Syretra.Tools.ImageTrimmer
         }
 
         /// <summary>
-        /// Returns 1 on success and 0 on failure so the caller can add the result straight to the
-        /// success count.
+        /// Returns 1 on success and 0 on failure, so the caller counts a save error as a failure.
         /// </summary>
         private int InternalSaveMethod( Bitmap trimImage, string filename )
         {
-            int     ret = 0;
+            int     ret = 1;
 
             try
             {
@@ -455,7 +454,7 @@ namespace Syretra.Tools.ImageTrimmer
             }
             catch
             {
-                ret = 1;
+                ret = 0;
 				this.mainFrameController.MainView.AppendMessage( ResourcesManager.GetResourceMessage("TBM101"), Constants.ColorError, 16);
             }
 			return ret;

@@ -32,7 +32,7 @@ internal sealed class App : IDisposable
 		string path = Path.Combine(Folder, name);
 		using (Bitmap bitmap = Ui.Picture(width, height, content))
 		{
-			bitmap.Save(path, Path.GetExtension(name) == ".jpg" ? ImageFormat.Jpeg : ImageFormat.Png);
+			bitmap.Save(path, Path.GetExtension(name) == ".bmp" ? ImageFormat.Bmp : ImageFormat.Png);
 		}
 		return path;
 	}
