@@ -67,10 +67,8 @@ public class BatchTests
 		{
 			string missing = Path.Combine(app.Folder, "missing");
 			Run(app, missing, app.Folder);
-			int at = app.Messages.IndexOf("The folder does not exist." + Environment.NewLine + "\"" + missing + "\"");
-			Assert.True(at >= 0, app.Messages);
-			app.Main.MainMessageBox.Select(at, 5);
-			Assert.Equal(Color.Red.ToArgb(), app.Main.MainMessageBox.SelectionColor.ToArgb());
+			Assert.Equal(Color.Red.ToArgb(), app.ColorOf("The folder does not exist.").ToArgb());
+			Assert.Contains("The folder does not exist." + Environment.NewLine + "\"" + missing + "\"", app.Messages);
 			Assert.DoesNotContain("Batch conversion finished.", app.Messages);
 		}
 	}

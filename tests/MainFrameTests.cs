@@ -37,9 +37,7 @@ public class MainFrameTests
 			Assert.Null(app.Main.MainImage);
 			Assert.Equal("None", app.Main.MainImageInfo.Location);
 			Assert.False(app.Menu(0, 2).Enabled);
-			int at = app.Messages.IndexOf("The file could not be opened as an image.");
-			app.Main.MainMessageBox.Select(at, 5);
-			Assert.Equal(Color.Red.ToArgb(), app.Main.MainMessageBox.SelectionColor.ToArgb());
+			Assert.Equal(Color.Red.ToArgb(), app.ColorOf("The file could not be opened as an image.").ToArgb());
 		}
 	}
 

@@ -26,6 +26,15 @@ internal sealed class App : IDisposable
 
 	public MenuItem Menu(int top, int item) { return Main.Menu.MenuItems[top].MenuItems[item]; }
 
+	/// <summary>The colour the message box shows the given text in.</summary>
+	public Color ColorOf(string text)
+	{
+		int at = Messages.IndexOf(text);
+		Assert.True(at >= 0, Messages);
+		Main.MainMessageBox.Select(at, text.Length);
+		return Main.MainMessageBox.SelectionColor;
+	}
+
 	/// <summary>Writes a 24-bit white picture with black rectangles.</summary>
 	public string Picture(string name, int width, int height, params Rectangle[] content)
 	{
