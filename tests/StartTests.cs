@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Windows.Forms;
 using Xunit;
 
@@ -27,6 +29,21 @@ public class StartTests
 			Assert.Contains("JPEG Quality", labels);
 			Assert.Contains("Copy Exif", labels);
 			Assert.DoesNotContain("ExifDuplicate", labels);
+		}
+	}
+
+	[Fact]
+	public void StartWithAFileThatIsNotAnImageOpensTheMainWindow()
+	{
+		string exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "ImageTrimmer.exe");
+		string notes = Path.GetTempFileName();
+		File.WriteAllText(notes, "not an image");
+		using (Process process = Process.Start("mono", "\"" + exe + "\" \"" + notes + "\""))
+		{
+			bool exited = process.WaitForExit(10000);
+			if (!exited) process.Kill();
+			File.Delete(notes);
+			Assert.False(exited);
 		}
 	}
 }

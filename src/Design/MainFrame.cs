@@ -802,8 +802,11 @@ namespace Syretra.Tools.ImageTrimmer.Design {
 			} else {
 				// On failure the controller's close handler runs so that its own state matches a
 				// closed image. imageInfo is then reset, and ReflectImageToGui disables the menus
-				// and toolbar.
-				controller.MenuCloseEventHandler(this, EventArgs.Empty);
+				// and toolbar. At the start the controllers are still being built and have no image
+				// to close, so the handler is skipped there.
+				if (controller.MainView != null) {
+					controller.MenuCloseEventHandler(this, EventArgs.Empty);
+				}
 				imageInfo.Initialize();
 				returnValue = false;
 			}
@@ -876,6 +879,8 @@ namespace Syretra.Tools.ImageTrimmer.Design {
 			this.SetEnableToolbar(image != null);
 			thumbnailImageBox.Image = thumbnailImage;
 			informationGrid.SelectedObject = imageInfo;
+			// Under Mono the grid does not repaint for the same object, so it is refreshed by hand.
+			informationGrid.Refresh();
 		}
 
 		/// <summary>
