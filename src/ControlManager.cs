@@ -414,7 +414,8 @@ namespace Syretra.Tools.ImageTrimmer
                         // 処理中止
 						this.mainFrameController.MainView.AppendMessage( ResourcesManager.GetResourceMessage("TBM104"), Constants.ColorError );
                         // Cancel at the prompt ends the run without the summary, and the pending
-                        // trimmed bitmap is not disposed.
+                        // trimmed bitmap is disposed.
+                        trimImage.Dispose();
                         return;
                     }
                 }

@@ -236,7 +236,8 @@ namespace Syretra.Tools.ImageTrimmer
         /// </summary>
         public void MenuCCopyEventHandler( object sender, EventArgs e )
         {
-            if( view.MainImage == null )    return;
+            // A trim that gave no image leaves no display image, and so nothing to copy.
+            if( view.MainImage == null || controlManager.ImageController.ImageView.DisplayImage == null )    return;
             // WindowsのClipboardにサムネイルイメージをコピーする
             Clipboard.SetDataObject( controlManager.ImageController.ImageView.DisplayImage, true );
         }

@@ -151,6 +151,10 @@ public class MainFrameTests
 			app.Menu(0, 4).MenuItems[0].PerformClick();
 			Assert.Same(image, app.Main.MainImage);
 			Assert.Equal("rect.png", app.Main.MainImageInfo.Filename);
+			// With no display image, as after a trim that gave none, Copy leaves the clipboard as it was.
+			app.Frame.SetDisplayImage(null);
+			app.Menu(0, 4).MenuItems[1].PerformClick();
+			Assert.Equal("no bitmap", Clipboard.GetText());
 		}
 	}
 

@@ -710,10 +710,7 @@ namespace Syretra.Tools.ImageTrimmer.Design {
 				if (ValidImageCodecInfo[i] != null) { 
 					all += ";" + ValidImageCodecInfo[i].FilenameExtension;
 				} else {
-					// A missing encoder clears everything gathered so far, so the combined filter
-					// lists only the formats after the last null. Entries after that null are
-					// appended again.
-					all = string.Empty;
+					// A missing encoder only leaves its own format out of the combined filter.
 				}
 			}
 			// Drops the leading ";" from the joined extensions. If every encoder lookup returned
@@ -863,8 +860,10 @@ namespace Syretra.Tools.ImageTrimmer.Design {
 				image.Dispose();
 			}
 			image = null;
-			// The thumbnail reference is dropped here without being disposed. The next
-			// CreateThumbnailImage therefore finds null and does not dispose it either.
+			// The thumbnail is disposed with the image; the picture box lets go of it below.
+			if (thumbnailImage != null) {
+				thumbnailImage.Dispose();
+			}
 			thumbnailImage = null;
 			imageInfo.Initialize();
 			ReflectImageToGui();

@@ -151,7 +151,7 @@ namespace Syretra.Tools.ImageTrimmer.Model {
 	}
 
 	public override bool CanConvertTo(ITypeDescriptorContext context, Type type) {
-	    if (type == typeof(MySize)) {
+	    if (type == typeof(string)) {
 		return true;
 	    }
 	    return base.CanConvertTo(context, type);
