@@ -707,10 +707,9 @@ namespace Syretra.Tools.ImageTrimmer.Design {
 			string exImage = ResourcesManager.GetResourceMessage("FDT002");
 			string all = string.Empty;
 			for (int i=0; i<ValidImageCodecInfo.Length; i++) {
+				// A missing encoder only leaves its own format out of the combined filter.
 				if (ValidImageCodecInfo[i] != null) { 
 					all += ";" + ValidImageCodecInfo[i].FilenameExtension;
-				} else {
-					// A missing encoder only leaves its own format out of the combined filter.
 				}
 			}
 			// Drops the leading ";" from the joined extensions. If every encoder lookup returned
