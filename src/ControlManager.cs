@@ -338,13 +338,13 @@ namespace Syretra.Tools.ImageTrimmer
             if( !Directory.Exists( this.batchDialog.BatchOptions.InputPath ) )
             {
                 this.mainFrameController.MainView.AppendMessage( ResourcesManager.GetResourceMessage("TBM102"), Constants.ColorError );
-                this.mainFrameController.MainView.AppendMessage( "\"" + this.batchDialog.BatchOptions.InputPath + "\"", 16 );
+                this.mainFrameController.MainView.AppendMessage( "\"" + this.batchDialog.BatchOptions.InputPath + "\"", Constants.VALUE_INDENT );
                 return;
             }
             if( !Directory.Exists( this.batchDialog.BatchOptions.OutputPath ) )
             {
                 this.mainFrameController.MainView.AppendMessage( ResourcesManager.GetResourceMessage("TBM102"), Constants.ColorError );
-                this.mainFrameController.MainView.AppendMessage( "\"" + this.batchDialog.BatchOptions.OutputPath + "\"", 16 );
+                this.mainFrameController.MainView.AppendMessage( "\"" + this.batchDialog.BatchOptions.OutputPath + "\"", Constants.VALUE_INDENT );
                 return;
             }
 			this.mainFrameController.MainView.AppendMessage( ResourcesManager.GetResourceMessage("FDD100") );
@@ -404,7 +404,7 @@ namespace Syretra.Tools.ImageTrimmer
                     else if( dialogRet == DialogResult.No )
                     {
                         // スキップ
-						this.mainFrameController.MainView.AppendMessage( ResourcesManager.GetResourceMessage("TBM103"), 16 );
+						this.mainFrameController.MainView.AppendMessage( ResourcesManager.GetResourceMessage("TBM103"), Constants.VALUE_INDENT );
                         // A file skipped at the overwrite prompt is counted as a failure, so the
                         // failure total covers both skips and save errors.
                         failCount ++;
@@ -424,7 +424,7 @@ namespace Syretra.Tools.ImageTrimmer
                     // 保存処理
                     if( InternalSaveMethod( trimImage, outputFilename ) == 1 )  succCount ++;  else  failCount ++;
                 }
-				this.mainFrameController.MainView.AppendMessage( "\"" + outputFilename + "\"", 16 );
+				this.mainFrameController.MainView.AppendMessage( "\"" + outputFilename + "\"", Constants.VALUE_INDENT );
 				trimImage.Dispose();
 
 				// ユーザによりキャンセルされた場合はメッセージを表示して終了
@@ -456,7 +456,7 @@ namespace Syretra.Tools.ImageTrimmer
             catch
             {
                 ret = 0;
-				this.mainFrameController.MainView.AppendMessage( ResourcesManager.GetResourceMessage("TBM101"), Constants.ColorError, 16);
+				this.mainFrameController.MainView.AppendMessage( ResourcesManager.GetResourceMessage("TBM101"), Constants.ColorError, Constants.VALUE_INDENT);
             }
 			return ret;
         }

@@ -138,7 +138,7 @@ namespace Syretra.Tools.ImageTrimmer
             if( ret )
             {
                 view.AppendMessage( ResourcesManager.GetResourceMessage("TBM000") );
-                view.AppendMessage( "\"" + filename + "\"", 16 );
+                view.AppendMessage( "\"" + filename + "\"", Constants.VALUE_INDENT );
             }
             else
             {
@@ -146,7 +146,7 @@ namespace Syretra.Tools.ImageTrimmer
                 // image.
                 MenuCloseEventHandler( this, EventArgs.Empty );
                 view.AppendMessage( ResourcesManager.GetResourceMessage("TBM100"), Constants.ColorError );
-                view.AppendMessage( "\"" + filename + "\"", 16 );
+                view.AppendMessage( "\"" + filename + "\"", Constants.VALUE_INDENT );
                 view.MainTabControl.SelectedIndex = 1;  // MessageBoxのタブへ強制移行する
             }
             return ret;
@@ -200,13 +200,13 @@ namespace Syretra.Tools.ImageTrimmer
                 // 保存に失敗したらViewのイメージを閉じてControllerのイメージも閉じる
                 MenuCloseEventHandler( this, EventArgs.Empty );
                 view.AppendMessage( ResourcesManager.GetResourceMessage("TBM101"), Constants.ColorError );
-                view.AppendMessage( "\"" + view.MainSaveFileDialog.FileName + "\"", 16 );
+                view.AppendMessage( "\"" + view.MainSaveFileDialog.FileName + "\"", Constants.VALUE_INDENT );
                 view.MainTabControl.SelectedIndex = 1;  // MessageBoxのタブへ強制移行する
                 return;
             }
 
             view.AppendMessage( ResourcesManager.GetResourceMessage("TBM001") );
-            view.AppendMessage( "\"" + view.MainSaveFileDialog.FileName + "\"", 16 );
+            view.AppendMessage( "\"" + view.MainSaveFileDialog.FileName + "\"", Constants.VALUE_INDENT );
             view.MainOpenFileDialog.FileName = view.MainSaveFileDialog.FileName;
             // The saved file is reopened so the main view shows what was actually written,
             // including format and quality changes.
@@ -280,7 +280,7 @@ namespace Syretra.Tools.ImageTrimmer
             if( controlManager.ImageController.ImageView.DisplayImage != null )
             {
             view.AppendMessage( ResourcesManager.GetResourceMessage("TBM002") + " (" + (deltaTime / 10000) + " [ms])" );
-            view.AppendMessage( view.MainImage.Size.ToString() + " to " + controlManager.Trimmer.TrimSize.ToString(), 16 );
+            view.AppendMessage( view.MainImage.Size.ToString() + " to " + controlManager.Trimmer.TrimSize.ToString(), Constants.VALUE_INDENT );
             }
         }
 

@@ -280,8 +280,8 @@ namespace Syretra.Tools.ImageTrimmer.Design
 			textBoxComment.AppendText(ResourcesManager.GetResourceMessage("FDD100"));
 			textBoxComment.AppendText(Environment.NewLine);
 			textBoxComment.AppendText(Environment.NewLine);
-			// The following text is indented 16 pixels and returns to the box's original colour.
-			this.textBoxComment.SelectionIndent = 16;
+			// The following text is indented and returns to the box's original colour.
+			this.textBoxComment.SelectionIndent = Constants.VALUE_INDENT;
 			this.textBoxComment.SelectionColor  = foreColor;
 			textBoxComment.AppendText(ResourcesManager.GetResourceMessage("FDD101"));
 		}
