@@ -825,26 +825,26 @@ namespace Syretra.Tools.ImageTrimmer.Design {
 			}
 
 			// 長い辺を検出
-			int imageSideType;
+			int longSide;
 			if (image.Width > image.Height) {
-				imageSideType = image.Width;
+				longSide = image.Width;
 			} else {
-				imageSideType = image.Height;
+				longSide = image.Height;
 			}
 
 			// 長い辺がサムネイルサイズに収まるように縮小する
-			if (imageSideType <= MainFrame.THUMBNAIL_IMAGE_SIZE) {
+			if (longSide <= MainFrame.THUMBNAIL_IMAGE_SIZE) {
 				// Images that already fit are copied instead of being shared. This is because
 				// CreateThumbnailImage disposes thumbnailImage independently of image.
 				thumbnailImage = new Bitmap(image);
 			} else {
-				// The long side is scaled to exactly 160, which is the same value as
-				// THUMBNAIL_IMAGE_SIZE. For example, 800x600 gives a rate of 0.2 and a 160x120
-				// thumbnail. A side that truncates to 0 can only happen for extreme aspect ratios.
-				double imageRate = 160.0 / (double)imageSideType;
+				// The long side is scaled to exactly THUMBNAIL_IMAGE_SIZE. For example, 800x600
+				// gives a rate of 0.2 and a 160x120 thumbnail. A side that truncates to 0 can only
+				// happen for extreme aspect ratios.
+				double imageRate = (double)MainFrame.THUMBNAIL_IMAGE_SIZE / longSide;
 				thumbnailImage = (Bitmap)image.GetThumbnailImage(
-										(int)((double)image.Width * imageRate),
-										(int)((double)image.Height * imageRate),
+										(int)(image.Width * imageRate),
+										(int)(image.Height * imageRate),
 										new Image.GetThumbnailImageAbort(controller.ThumbnailCallback), 
 										IntPtr.Zero);
 			}
