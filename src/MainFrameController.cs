@@ -265,8 +265,8 @@ namespace Syretra.Tools.ImageTrimmer
         {
             if( view.MainImage == null )     return;
 
-            // DateTime ticks are 100 ns, so dividing the difference by 10000 gives milliseconds;
-            // 2,500,000 ticks, for example, is 250 ms.
+            // DateTime ticks are 100 ns, so dividing the difference by TicksPerMillisecond gives
+            // milliseconds; 2,500,000 ticks, for example, is 250 ms.
             long time = DateTime.Now.Ticks;
             controlManager.ImageController.ImageView.SetDisplayImage(
                 controlManager.Trimmer.ExecuteTrimming( view.MainImage )
@@ -279,7 +279,7 @@ namespace Syretra.Tools.ImageTrimmer
             // A null trim result only shows an empty view and writes no message.
             if( controlManager.ImageController.ImageView.DisplayImage != null )
             {
-            view.AppendMessage( ResourcesManager.GetResourceMessage("TBM002") + " (" + (deltaTime / 10000) + " [ms])" );
+            view.AppendMessage( ResourcesManager.GetResourceMessage("TBM002") + " (" + (deltaTime / TimeSpan.TicksPerMillisecond) + " [ms])" );
             view.AppendMessage( view.MainImage.Size.ToString() + " to " + controlManager.Trimmer.TrimSize.ToString(), Constants.VALUE_INDENT );
             }
         }
