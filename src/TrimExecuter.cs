@@ -88,7 +88,7 @@ namespace Syretra.Tools.ImageTrimmer
 
 			// Pixels are read from this working clone, which is always disposed in the finally
 			// block; the result is cut from the caller's bitmap.
-			image = (Bitmap)bitmap.Clone(new Rectangle(new Point(0, 0), bitmap.Size), bitmap.PixelFormat);
+			image = bitmap.Clone(new Rectangle(new Point(0, 0), bitmap.Size), bitmap.PixelFormat);
 
 			Cursor previousCursor = Cursor.Current;
 			Cursor.Current = Cursors.WaitCursor;
@@ -115,7 +115,7 @@ namespace Syretra.Tools.ImageTrimmer
 
 			// Clone with the found rectangle; for example position (2,3) and size 8x5 copies
 			// columns 2 to 9 and rows 3 to 7.
-			return((Bitmap)bitmap.Clone(new Rectangle(this.trimPosition, this.trimSize), bitmap.PixelFormat));
+			return(bitmap.Clone(new Rectangle(this.trimPosition, this.trimSize), bitmap.PixelFormat));
 		}
 
 		/// <summary>

@@ -144,7 +144,7 @@ namespace Syretra.Tools.ImageTrimmer.Design
 			if(bitmap != null)
 			{
 				// A clone is kept so the caller may dispose or change its own bitmap afterwards.
-				this.image = (Bitmap)bitmap.Clone(new Rectangle(new Point(0, 0), bitmap.Size), bitmap.PixelFormat);
+				this.image = bitmap.Clone(new Rectangle(new Point(0, 0), bitmap.Size), bitmap.PixelFormat);
 			}
 			// The picture box gets the image first, so its auto size is current when the client
 			// size is taken from it. Mono sizes an auto-size box only in its parent's layout.
