@@ -123,10 +123,7 @@ namespace Syretra.Tools.ImageTrimmer
 		/// </summary>
 		private void ExecuteTrimmingBlank()
 		{
-			int xright  = image.Size.Width - 1;
-			int ybottom = image.Size.Height - 1;
-			Point topLeft     = new Point(0, 0);
-			Point bottomRight = new Point(xright, ybottom);
+			Point topLeft = new Point(0, 0);
 
 			// Get source color.
 			this.sourceColor = image.GetPixel(topLeft.X, topLeft.Y);
@@ -135,7 +132,7 @@ namespace Syretra.Tools.ImageTrimmer
 			// Search Blank
 			topLeft = SearchBlankTopLeft();
 			Application.DoEvents();
-			bottomRight = SearchBlankBottomRight(topLeft);
+			Point bottomRight = SearchBlankBottomRight(topLeft);
 
 			// Return value.
 			this.trimPosition.X = topLeft.X;
@@ -201,8 +198,7 @@ namespace Syretra.Tools.ImageTrimmer
 			int   yblankTop  = topLeft.Y;
 
 			int xblankLeft  = image.Size.Width;
-			int yTopLimit   = yblankTop;
-			for(int y = yTopLimit; y < image.Size.Height; y++)
+			for(int y = yblankTop; y < image.Size.Height; y++)
 			{
 				for(int x = xlimitLeft; x < xblankLeft; x++)
 				{
@@ -244,8 +240,7 @@ namespace Syretra.Tools.ImageTrimmer
 			int   yblankBottom = bottomRight.Y;
 
 			int xblankRight  = blankTopLeft.X - 1;
-			int yTopLimit    = yblankBottom;
-			for(int y = yTopLimit; y >= blankTopLeft.Y; y--)
+			for(int y = yblankBottom; y >= blankTopLeft.Y; y--)
 			{
 				for(int x = xlimitRight; x > xblankRight; x--)
 				{
