@@ -226,7 +226,7 @@ namespace Syretra.Tools.ImageTrimmer
         /// </summary>
         public void MenuCCreateEventHandler( object sender, EventArgs e )
         {
-            bool ret = view.CreateImageFile();
+            view.CreateImageFile();
             // ImageControllerのImageViewにもロードする
             controlManager.ImageController.ImageView.SetDisplayImage( view.MainImage );
         }
