@@ -57,8 +57,8 @@ namespace Syretra.Tools.ImageTrimmer
         /// <summary>
         /// 各イベントハンドラを有効/無効にする
         /// </summary>
-        /// <param name="b">Viewに含まれるイベントハンドラを有効または無効にする</param>
-        public void SetEnableControls( bool b )
+        /// <param name="isEnabled">Viewに含まれるイベントハンドラを有効または無効にする</param>
+        public void SetEnableControls( bool isEnabled )
         {
             // Menu
             foreach( MenuItem menuBar in this.view.Menu.MenuItems )
@@ -67,23 +67,23 @@ namespace Syretra.Tools.ImageTrimmer
                 // parent alone leaves its items' shortcut keys active.
                 foreach( MenuItem menu in menuBar.MenuItems )
                 {
-                    menu.Enabled = b;
+                    menu.Enabled = isEnabled;
                 }
-                menuBar.Enabled = b;
+                menuBar.Enabled = isEnabled;
             }
             // Toolbar
             foreach( ToolBarButton button in this.view.MainToolBar.Buttons )
             {
-                button.Enabled = b;
+                button.Enabled = isEnabled;
             }
             // Re-enabling everything is then narrowed again, so image-dependent commands stay off
             // when no image is open.
-            if( b == true )
+            if( isEnabled == true )
             {
                 this.view.SetEnableMenuBar( this.view.MainImage != null );
                 this.view.SetEnableToolbar( this.view.MainImage != null );
             }
-            // Runs after the loops on both paths, so this item stays disabled whatever b is.
+            // Runs after the loops on both paths, so this item stays disabled whatever isEnabled is.
             this.view.Menu.MenuItems[2].MenuItems[0].Enabled = false;    // Clipboard-Pasteは未実装
         }
 
@@ -396,13 +396,13 @@ namespace Syretra.Tools.ImageTrimmer
         {
             if( e.Data.GetDataPresent( DataFormats.FileDrop ) )
             {
-                string[] ss = (string[])e.Data.GetData( DataFormats.FileDrop );
+                string[] filenames = (string[])e.Data.GetData( DataFormats.FileDrop );
                 // Only the first dropped file is opened; any others are ignored.
-                if( OpenFileFromFilename( ss[0] ) )
+                if( OpenFileFromFilename( filenames[0] ) )
                 {
                     // The open dialog's file name is the default base name used by Save As, so it
                     // is updated only after a successful load.
-                    view.MainOpenFileDialog.FileName = ss[0];
+                    view.MainOpenFileDialog.FileName = filenames[0];
                     view.BringToFront();
                 }
             }
